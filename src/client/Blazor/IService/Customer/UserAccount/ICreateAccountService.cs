@@ -1,0 +1,7 @@
+namespace MitaLix.ClockWorksClientPortal.Client.IService.Customer.UserAccount
+{
+    public interface ICreateAccountService
+    {
+        Task<bool> ResendVerificationEmailAsync(Guid userIdOrUserAccountRequestId);
+    }
+}

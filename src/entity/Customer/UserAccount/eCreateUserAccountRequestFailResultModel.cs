@@ -1,0 +1,9 @@
+namespace MitaLix.ClockWorksClientPortal.Entity.Customer.UserAccount
+{
+    public enum eCreateUserAccountRequestFailResultModel
+    {
+        NoError,
+        AlreadyHasAccount,
+        AlreadyHasAccountRequest
+    }
+}

@@ -1,0 +1,41 @@
+extern alias ApiServer;
+using Blazored.Modal;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+using MitaLix.ClockWorksClientPortal.Client.Blazor.Components.Customer.Authentication;
+using MitaLix.ClockWorksClientPortal.Client.IService.Common.Schools;
+using MitaLix.ClockWorksClientPortal.Client.IService.Customer.UserAccount;
+using MitaLix.ClockWorksClientPortal.Client.Service.Common.Schools;
+using MitaLix.ClockWorksClientPortal.Client.Service.Customer.UserAccount;
+using Xunit;
+
+namespace MitaLix.ClockWorksClientPortal.Tests
+{
+    public class CmpCreateAccountTests : BunitContext
+    {
+        private readonly HttpClient api = new WebApplicationFactory<ApiServer::Program>().CreateClient();
+
+        private IRenderedComponent<CmpCreateAccount> RenderPage(HttpClient requestApi = null, HttpClient resendApi = null)
+        {
+            JSInterop.Mode = JSRuntimeMode.Loose;
+            Services.AddSingleton<ISchoolService>(new SchoolService(api));
+            Services.AddSingleton<IUserAccountRequestService>(new UserAccountRequestService(requestApi ?? api));
+            Services.AddSingleton<ICreateAccountService>(new CreateAccountService(resendApi ?? api));
+            Services.AddBlazoredModal();
+            Services.GetRequiredService<NavigationManager>().NavigateTo("/user/auth/createaccount?redirectUri=/home");
+            return Render<CmpCreateAccount>();
+        }
+
+        [Fact]
+        public void OpeningThePageShowsTheFormFocusesFirstNameAndCarriesRedirectUri()
+        {
+            var cut = RenderPage();
+
+            Assert.Single(cut.FindAll("form#createAccountForm"));
+            Assert.Equal("createAccountFirstName", JSInterop.VerifyInvoke("jsFunctionsCore.focusInput").Arguments[0]);
+            Assert.Equal("/user/auth/login?redirectUri=%2Fhome", cut.FindAll("a").Single(a => a.TextContent == "Sign in").GetAttribute("href"));
+        }
+    }
+}
