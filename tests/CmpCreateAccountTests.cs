@@ -37,5 +37,22 @@ namespace MitaLix.ClockWorksClientPortal.Tests
             Assert.Equal("createAccountFirstName", JSInterop.VerifyInvoke("jsFunctionsCore.focusInput").Arguments[0]);
             Assert.Equal("/user/auth/login?redirectUri=%2Fhome", cut.FindAll("a").Single(a => a.TextContent == "Sign in").GetAttribute("href"));
         }
+
+        [Fact]
+        public void TypingInYourSchoolListsTheMatchingSchoolsAndAClickPicksOne()
+        {
+            var cut = RenderPage();
+
+            cut.Find("#schools").Input("NORTH");
+            cut.WaitForAssertion(() => Assert.Equal(new[] { "Northfield University", "Northfield Community College" },
+                cut.FindAll(".blazored-typeahead__result").Select(r => r.TextContent)), TimeSpan.FromSeconds(5));
+            cut.FindAll(".blazored-typeahead__result")[1].Click();
+            Assert.Equal("Northfield Community College", cut.Find(".blazored-typeahead__input-mask-wrapper").TextContent);
+
+            cut.Find(".blazored-typeahead__input-mask-wrapper").Click();
+            cut.Find("#schools").Input("no such school");
+            cut.WaitForAssertion(() => Assert.Equal("Sorry, there weren't any search results.",
+                cut.Find(".blazored-typeahead__results").TextContent), TimeSpan.FromSeconds(5));
+        }
     }
 }

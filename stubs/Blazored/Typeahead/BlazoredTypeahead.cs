@@ -77,6 +77,7 @@ namespace Blazored.Typeahead
                 builder.AddAttribute(8, "autocomplete", "off");
                 builder.AddAttribute(9, "value", searchText);
                 builder.AddAttribute(10, "oninput", EventCallback.Factory.Create<ChangeEventArgs>(this, SearchAsync));
+                builder.SetUpdatesAttributeName("value");
                 builder.CloseElement();
             }
             if (results != null)
