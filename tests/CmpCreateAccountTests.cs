@@ -42,17 +42,32 @@ namespace MitaLix.ClockWorksClientPortal.Tests
         public void TypingInYourSchoolListsTheMatchingSchoolsAndAClickPicksOne()
         {
             var cut = RenderPage();
+            cut.Find("form").Submit();
+            Assert.Equal("Please select your school.", cut.Find("div.validation-message").TextContent);
 
             cut.Find("#schools").Input("NORTH");
             cut.WaitForAssertion(() => Assert.Equal(new[] { "Northfield University", "Northfield Community College" },
                 cut.FindAll(".blazored-typeahead__result").Select(r => r.TextContent)), TimeSpan.FromSeconds(5));
             cut.FindAll(".blazored-typeahead__result")[1].Click();
             Assert.Equal("Northfield Community College", cut.Find(".blazored-typeahead__input-mask-wrapper").TextContent);
+            Assert.Empty(cut.FindAll("div.validation-message"));
 
             cut.Find(".blazored-typeahead__input-mask-wrapper").Click();
             cut.Find("#schools").Input("no such school");
             cut.WaitForAssertion(() => Assert.Equal("Sorry, there weren't any search results.",
                 cut.Find(".blazored-typeahead__results").TextContent), TimeSpan.FromSeconds(5));
+        }
+
+        [Fact]
+        public void SubmittingTheEmptyFormListsEachBrokenRuleAndSendsNothing()
+        {
+            var cut = RenderPage();
+
+            cut.Find("form").Submit();
+
+            Assert.Equal(new[] { "Please enter your first name.", "Please enter your last name.", "Please enter your email.",
+                "Please enter a password.", "Please select your school." }, cut.FindAll(".validation-errors li").Select(li => li.TextContent));
+            JSInterop.VerifyNotInvoke("showLoading");
         }
     }
 }
