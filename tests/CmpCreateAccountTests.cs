@@ -28,6 +28,23 @@ namespace MitaLix.ClockWorksClientPortal.Tests
             return Render<CmpCreateAccount>();
         }
 
+        private static void FillAndSubmit(IRenderedComponent<CmpCreateAccount> cut, string email)
+        {
+            cut.Find("#createAccountFirstName").Change("Ann");
+            cut.Find("#createAccountLastName").Change("Lee");
+            cut.Find("#createAccountEmail").Change(email);
+            cut.Find("#createAccountPassword").Change("Secret1");
+            cut.Find("#createAccountPassword2").Change("Secret1");
+            cut.Find("#schools").Input("Northfield University");
+            cut.WaitForElement(".blazored-typeahead__result", TimeSpan.FromSeconds(5)).Click();
+            cut.Find("form").Submit();
+        }
+
+        private static void AssertShown(IRenderedComponent<CmpCreateAccount> cut, string alertId)
+        {
+            cut.WaitForAssertion(() => Assert.Equal("display: block;", cut.Find("#" + alertId).GetAttribute("style")), TimeSpan.FromSeconds(5));
+        }
+
         [Fact]
         public void OpeningThePageShowsTheFormFocusesFirstNameAndCarriesRedirectUri()
         {
@@ -68,6 +85,57 @@ namespace MitaLix.ClockWorksClientPortal.Tests
             Assert.Equal(new[] { "Please enter your first name.", "Please enter your last name.", "Please enter your email.",
                 "Please enter a password.", "Please select your school." }, cut.FindAll(".validation-errors li").Select(li => li.TextContent));
             JSInterop.VerifyNotInvoke("showLoading");
+        }
+
+        [Fact]
+        public void SubmittingASchoolEmailGoesToTheEmailSentPageWithLoadingShownAndHidden()
+        {
+            var cut = RenderPage();
+            var navManager = Services.GetRequiredService<NavigationManager>();
+
+            FillAndSubmit(cut, "ann@northfield.edu");
+
+            cut.WaitForAssertion(() => Assert.Matches("/user/auth/createaccountemailsent/regid/[0-9a-f-]{36}\\?redirectUri=%2Fhome$", navManager.Uri),
+                TimeSpan.FromSeconds(5));
+            Assert.Equal(new object[] { true, false }, JSInterop.Invocations["showLoading"].Select(i => i.Arguments[0]));
+        }
+
+        [Fact]
+        public void SubmittingAnotherEmailShowsTheThankYouPanelInPlaceOfTheForm()
+        {
+            var cut = RenderPage();
+
+            FillAndSubmit(cut, "ann@example.org");
+
+            cut.WaitForAssertion(() => Assert.Contains("Thank you for submitting your new account request!", cut.Markup), TimeSpan.FromSeconds(5));
+            Assert.Empty(cut.FindAll("form"));
+        }
+
+        [Fact]
+        public void SubmittingTheEmailOfAnAccountShowsItsAlertWhoseButtonGoesToLogin()
+        {
+            var cut = RenderPage();
+
+            FillAndSubmit(cut, "JANE.DOE@northfield.edu");
+
+            AssertShown(cut, "failAlreadyHasAccount");
+            cut.FindAll("button").Single(b => b.TextContent == "Login to your account").Click();
+            Assert.EndsWith("/user/auth/login", Services.GetRequiredService<NavigationManager>().Uri);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ARequestThatCannotBeSubmittedShowsItsAlert(bool apiUnreachable)
+        {
+            // a restarted API server no longer knows the school that was picked, and answers 400
+            var cut = RenderPage(apiUnreachable
+                ? new HttpClient() { BaseAddress = new Uri("http://localhost:1/") }
+                : new WebApplicationFactory<ApiServer::Program>().CreateClient());
+
+            FillAndSubmit(cut, "ann@northfield.edu");
+
+            AssertShown(cut, "failUnknownReason");
         }
     }
 }
