@@ -2,6 +2,7 @@ extern alias ApiServer;
 using Blazored.Modal;
 using Bunit;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using MitaLix.ClockWorksClientPortal.Client.Blazor.Components.Customer.Authentication;
@@ -37,6 +38,7 @@ namespace MitaLix.ClockWorksClientPortal.Tests
             cut.Find("#createAccountPassword2").Change("Secret1");
             cut.Find("#schools").Input("Northfield University");
             cut.WaitForElement(".blazored-typeahead__result", TimeSpan.FromSeconds(5)).Click();
+            cut.WaitForElement(".blazored-typeahead__input-mask-wrapper");
             cut.Find("form").Submit();
         }
 
@@ -66,7 +68,7 @@ namespace MitaLix.ClockWorksClientPortal.Tests
             cut.WaitForAssertion(() => Assert.Equal(new[] { "Northfield University", "Northfield Community College" },
                 cut.FindAll(".blazored-typeahead__result").Select(r => r.TextContent)), TimeSpan.FromSeconds(5));
             cut.FindAll(".blazored-typeahead__result")[1].Click();
-            Assert.Equal("Northfield Community College", cut.Find(".blazored-typeahead__input-mask-wrapper").TextContent);
+            Assert.Equal("Northfield Community College", cut.WaitForElement(".blazored-typeahead__input-mask-wrapper").TextContent);
             Assert.Empty(cut.FindAll("div.validation-message"));
 
             cut.Find(".blazored-typeahead__input-mask-wrapper").Click();
@@ -136,6 +138,29 @@ namespace MitaLix.ClockWorksClientPortal.Tests
             FillAndSubmit(cut, "ann@northfield.edu");
 
             AssertShown(cut, "failUnknownReason");
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public async Task SubmittingAStoredRequestAgainShowsItsAlertAndReSendsTheEmail(bool apiRestarted)
+        {
+            var cut = RenderPage(resendApi: apiRestarted ? new WebApplicationFactory<ApiServer::Program>().CreateClient() : null);
+            var modal = Render<BlazoredModal>();
+            FillAndSubmit(cut, "bob@example.org");
+            cut.WaitForAssertion(() => Assert.Empty(cut.FindAll("form")), TimeSpan.FromSeconds(5));
+            var again = Render<CmpCreateAccount>();
+
+            FillAndSubmit(again, "bob@example.org");
+            AssertShown(again, "failAlreadyHasAccountRequest");
+            await again.FindAll("button").Single(b => b.TextContent == "Re-send verification email").ClickAsync(new MouseEventArgs());
+
+            if (apiRestarted)
+            {
+                Assert.Equal("Failed to re-send email", modal.Find(".blazored-modal h3").TextContent);
+                modal.Find(".blazored-modal button").Click();
+            }
+            Assert.Empty(modal.FindAll(".blazored-modal"));
         }
     }
 }

@@ -502,9 +502,10 @@ namespace MitaLix.ClockWorksClientPortal.Client.Blazor.Components.Customer.Authe
             navManager.NavigateTo("/user/auth/login");
         }
 
-        private void ResendEmailClick()
+        private async Task ResendEmailClick()
         {
-            if (!failureUserIdOrUserAccountRequestId.HasValue || failureUserIdOrUserAccountRequestId.Value == Guid.Empty)
+            if (!failureUserIdOrUserAccountRequestId.HasValue || failureUserIdOrUserAccountRequestId.Value == Guid.Empty
+                || !await createAccountService.ResendVerificationEmailAsync(failureUserIdOrUserAccountRequestId.Value))
             {
                 ModalHelper.ShowError(Modal, "Failed to re-send email", "Something is wrong and the email cannot be re-sent.  If you cannot find the email in your inbox please contact us for assistance.");
             }
