@@ -182,7 +182,7 @@ namespace MitaLix.ClockWorksClientPortal.Client.Blazor.Components.Customer.Authe
                 builder.AddAttribute(46, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, CreateAccountFormValidSubmit));
                 builder.AddAttribute(47, "class", "d-flex flex-column");
                 builder.AddAttribute(48, "id", "createAccountForm");
-                builder.AddAttribute(49, "ChildContent", (RenderFragment<EditContext>)(context => new RenderFragment(BuildCreateAccountForm)));
+                builder.AddAttribute(49, "ChildContent", (RenderFragment<EditContext>)(context => BuildCreateAccountForm));
                 builder.CloseComponent();
             }
             else
